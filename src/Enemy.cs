@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.AI;
 
 /// <summary>
 /// Walks toward target, then picks a next node among its neighbors; stops moving once health

@@ -28,6 +28,7 @@ public class Tower : Node
         {
             if (!ruin)
             {
+                power = energy > 0;
                 if (power)
                 {
                     tower.color = new Color(1f, 1f, 0f);
