@@ -191,7 +191,7 @@ public static class Scenes
             {
                 Node n = gm.nodes[i];
                 Console.WriteLine($"  node {i} {n.gameObject.name}: energy {n.energy:0.##}/{n.energyMax}, health {n.health}, ruin {n.ruin}, "
-                    + $"power {(n is Tower t ? t.power.ToString() : "-")}, links {string.Join(" ", n.nodes ?? new int[0])}, "
+                    + (n is Tower t ? $"power {t.power} (colour {t.tower.color}, barrier alpha {t.barrier.color.a:0.###})" : "power -") + ", links " + string.Join(" ", n.nodes ?? new int[0]) + ", "
                     + $"pBank {n.pBank} reson {n.reson} efCon {n.efCon} fOWir {n.fOWir} emGen {n.emGen} rigRe {n.rigRe}");
             }
         }

@@ -74,7 +74,6 @@ public class JobTests
         Load("Menu");
         Scenes.buttons["Quit"]();
         Assert.False(Engine.running);
-        Engine.running = true;
     }
 
     [Fact]
