@@ -52,6 +52,15 @@ public class JobTests
         return Enemies().First(e => e.health > 0);
     }
 
+    /// <summary>Every node at 0 energy, so no barrier stops an enemy.</summary>
+    static void EmptyAll()
+    {
+        foreach (Node n in gm.nodes)
+        {
+            n.energy = 0;
+        }
+    }
+
     static Enemy[] Enemies() => GameObject.FindGameObjectsWithTag("Enemy").Select(o => o.GetComponent<Enemy>()).ToArray();
 
     static string Label(Canvas c, string name) => c.transform.Find(name).GetComponent<Text>().text;
@@ -105,10 +114,7 @@ public class JobTests
         Enemy e = Assert.Single(Enemies());
         Node start = e.target;
         Assert.Contains(gm.spawns, s => s.start == start && s.position.Equals(e.transform.position));
-        foreach (Node n in gm.nodes)
-        {
-            n.energy = 0;
-        }
+        EmptyAll();
         // It walks to its tower, then on to that tower's last live neighbor, round the ring.
         RunUntil(() => e.target != start);
         Assert.Same(start.neighbors[1].GetComponent<Node>(), e.target);
@@ -174,10 +180,7 @@ public class JobTests
     public void EnemiesRuinTowersAndFourRuinsAreDefeat()
     {
         Play();
-        foreach (Node n in gm.nodes)
-        {
-            n.energy = 0;
-        }
+        EmptyAll();
         Tower first = (Tower)LiveEnemy().target;
         RunUntil(() => first.health < 2000);
         Assert.Equal(1900, first.health);
@@ -253,10 +256,7 @@ public class JobTests
             T(i).reson = 1;
         }
         Run(300);
-        foreach (Node n in gm.nodes)
-        {
-            n.energy = 0;
-        }
+        EmptyAll();
         Enemy e = LiveEnemy();
         Assert.True(T(1).shock.isPlaying);
         Assert.Equal(20f, T(1).shock.main.startSpeed);
