@@ -34,7 +34,7 @@ public class GameManager : MonoBehaviour
     public List<Spawn> spawns = new List<Spawn>(0);
     /// <summary>
     /// ready and timer count frames, not seconds: 300 frames of intro, and timer is seconds times
-    /// 100.
+    /// 60.
     /// </summary>
     public int ready = 300, timer = 1800;
     public Canvas pauseUI, gameUI, defeatUI, clearUI, startUI;
@@ -355,8 +355,8 @@ public class GameManager : MonoBehaviour
                 // afterward.
                 if (this.ready == 0)
                 {
-                    // Matches the on-screen seconds times 100: wave 2 gives 6000 ticks.
-                    timer = (30 + ((wave - 1) * 30)) * 100;
+                    // The on-screen seconds at 60 frames a second: wave 2 gives 3600 frames.
+                    timer = (30 + ((wave - 1) * 30)) * 60;
                     game = State.Playing;
                     ready = 300;
                 }
@@ -476,6 +476,8 @@ public class GameManager : MonoBehaviour
             case State.KillEmAll:
                 tidebreaker.GetComponent<ParticleSystem>().Play();
                 game = State.Wave_Clear;
+                firstSelect = -1;
+                secondSelect = -1;
                 break;
         }
 

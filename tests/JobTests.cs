@@ -108,7 +108,7 @@ public class JobTests
         Assert.Equal(3000f, gm.nodes[0].energy);
         Run(299);
         Assert.Equal(GameManager.State.Playing, gm.game);
-        Assert.Equal(3000, gm.timer);
+        Assert.Equal(1800, gm.timer);
 
         Run(1);
         Enemy e = Assert.Single(Enemies());
@@ -187,6 +187,8 @@ public class JobTests
         Assert.True(first.hit);
         Assert.False(first.ruin);
 
+        // A wave long enough for the enemies to walk the whole ring.
+        gm.timer = 5000;
         for (int i = 1; i < 5; i++)
         {
             T(i).health = 150;
@@ -233,7 +235,7 @@ public class JobTests
         Run(1);
         Assert.Equal("Survive for 60 seconds!", Label(gm.startUI, "Wave1"));
         RunUntil(() => gm.game == GameManager.State.Playing);
-        Assert.Equal(6000, gm.timer);
+        Assert.Equal(3600, gm.timer);
         RunUntil(() => Enemies().Length > 0);
         Assert.Equal(5f * 5f / 7f * 60f, gm.lastSpawnTime, 3);
     }
