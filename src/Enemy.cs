@@ -26,7 +26,7 @@ public class Enemy : MonoBehaviour
             // Within 1 unit of the target counts as arrival and triggers picking the next node.
             if (Vector3.Distance(target.pos, transform.position) > 1f)
             {
-                rb.velocity = ((target.pos - transform.position).normalized * speed);
+                rb.velocity = (target.pos - transform.position).normalized * speed;
             }
             else 
             {

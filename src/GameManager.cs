@@ -327,7 +327,7 @@ public class GameManager : MonoBehaviour
                 {
                     // Starting energy is energyMax / (6 - pBank): pBank 0 gives a sixth, pBank 5
                     // gives the full amount. pBank must stay below 6 or this divides by zero.
-                    nodes[i].energy = (nodes[i].energyMax / (6 - nodes[i].pBank));
+                    nodes[i].energy = nodes[i].energyMax / (6 - nodes[i].pBank);
                     nodes[i].ruin = false;
                     nodes[i].health = 2000;
                     // Reset to 4 regardless of nodes.Count.
@@ -353,7 +353,7 @@ public class GameManager : MonoBehaviour
 
                 // Checked for exactly zero; ready ticks once per frame and is reset to 300
                 // afterward.
-                if (this.ready == 0)
+                if (ready == 0)
                 {
                     // The on-screen seconds at 60 frames a second: wave 2 gives 3600 frames.
                     timer = (30 + ((wave - 1) * 30)) * 60;
@@ -443,15 +443,13 @@ public class GameManager : MonoBehaviour
 
                     if (lastSpawnTime <= 0)
                     {
-                        {
-                            // Each spawn picks a random point and sends the enemy to that point's
-                            // start node; spawns must be non-empty.
-                            int sI = Random.Range(0, spawns.Count);
-                            Spawn s = spawns[sI];
-                            GameObject newEn = Instantiate(enemy, s.position, transform.rotation);
-                            newEn.GetComponent<Enemy>().target = s.start;
-                            lastSpawnTime = spawnSpeed * 60;
-                        }
+                        // Each spawn picks a random point and sends the enemy to that point's
+                        // start node; spawns must be non-empty.
+                        int sI = Random.Range(0, spawns.Count);
+                        Spawn s = spawns[sI];
+                        GameObject newEn = Instantiate(enemy, s.position, transform.rotation);
+                        newEn.GetComponent<Enemy>().target = s.start;
+                        lastSpawnTime = spawnSpeed * 60;
                     }
                 }
                 else

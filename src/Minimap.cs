@@ -172,7 +172,7 @@ public class Minimap : MonoBehaviour
 
         // Adding 1000 pads to four characters, so 7 % becomes "1007" and shows 0 0 7; the leading
         // 1 is skipped by starting at i = 1.
-        int e = ((int)((n.energy / n.energyMax) * 100)) + 1000;
+        int e = (int)(n.energy / n.energyMax * 100) + 1000;
         str = e.ToString();
 
         for (int i = 1; i < str.Length; i++)
