@@ -379,14 +379,14 @@ public class GameManager : MonoBehaviour
                 clearUI.enabled = false;
                 startUI.enabled = false;
 
-                Text tut1 = defeatUI.transform.Find("Defeat1").GetComponent<Text>();
-                Text tut2 = defeatUI.transform.Find("Defeat2").GetComponent<Text>();
-                Text tut3 = defeatUI.transform.Find("Defeat3").GetComponent<Text>();
+                Text defeat1 = defeatUI.transform.Find("Defeat1").GetComponent<Text>();
+                Text defeat2 = defeatUI.transform.Find("Defeat2").GetComponent<Text>();
+                Text defeat3 = defeatUI.transform.Find("Defeat3").GetComponent<Text>();
 
                 string defT = "You made it to wave " + wave;
-                tut3.text = defT;
-                tut2.text = defT;
-                tut1.text = defT;
+                defeat3.text = defT;
+                defeat2.text = defT;
+                defeat1.text = defT;
 
                 break;
 
@@ -399,11 +399,11 @@ public class GameManager : MonoBehaviour
                 clearUI.enabled = true;
                 startUI.enabled = false;
 
-                Text cht1 = clearUI.transform.Find("Wave1").GetComponent<Text>();
-                Text cht2 = clearUI.transform.Find("Wave2").GetComponent<Text>();
+                Text clear1 = clearUI.transform.Find("Wave1").GetComponent<Text>();
+                Text clear2 = clearUI.transform.Find("Wave2").GetComponent<Text>();
 
-                cht1.text = "Wave " + wave +" Complete!";
-                cht2.text = cht1.text;
+                clear1.text = "Wave " + wave +" Complete!";
+                clear2.text = clear1.text;
 
                 // Spawn rate for the next wave: with startSpeed 5 at wave 1, 25 / 7 ≈ 3.57 s
                 // between spawns.
